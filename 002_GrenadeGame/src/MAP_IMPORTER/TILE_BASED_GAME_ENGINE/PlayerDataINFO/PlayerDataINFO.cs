@@ -1,0 +1,11 @@
+using System;
+
+namespace GrenadeGame
+{
+    [Serializable]
+    public struct PlayerData
+    {
+        public string name;
+        public int score;
+    }
+}
