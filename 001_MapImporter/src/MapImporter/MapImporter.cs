@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Content.Pipeline.Graphics;
 using Microsoft.Xna.Framework;
 using System.IO;
 using Microsoft.Xna.Framework.Content.Pipeline.Serialization.Compiler;
-using DayOne;
 using GrenadeGame;
 
 namespace MapImporter

@@ -37,7 +37,7 @@ namespace GrenadeGame
 
         protected override void LoadContent()
         {
-            font = Content.Load<SpriteFont>("detailsfont");
+            font = Content.Load<SpriteFont>("detailsFont");
             spriteBatch = new SpriteBatch(GraphicsDevice);
         }
 

@@ -12,11 +12,7 @@ using GrenadeGame.Camera;
 using FarseerGames.FarseerPhysics;
 using FarseerGames.FarseerPhysics.Collisions;
 using FarseerGames.FarseerPhysics.Dynamics;
-using FarseerGames.FarseerPhysics.Mathematics;
-using FarseerGames.FarseerPhysics.Math;
 using FarseerGames.FarseerPhysics.Factories;
-using FarseerGames.FarseerPhysics.Controllers;
-using FarseerGames.FarseerPhysics.Collisions.Delegates;
 
 using MapImporter;
 
@@ -46,7 +42,7 @@ namespace GrenadeGame.GameObjects
     /// <summary>
     /// Bundles objects inside of a class (not really needed ._.)
     /// </summary>
-    class GameObjectsCollection : Microsoft.Xna.Framework.Game
+    class GameObjectsCollection
     {
         
         Vector2 _screenSize;

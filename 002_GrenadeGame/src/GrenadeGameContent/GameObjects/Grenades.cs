@@ -1,8 +1,6 @@
 using System;
-using AuxHelperSpace;
 using FarseerGames.FarseerPhysics;
 using FarseerGames.FarseerPhysics.Factories;
-using FarseerGames.FarseerPhysics.Mathematics;
 using FarseerGames.FarseerPhysics.Collisions;
 using GrenadeGame.Graphics;
 using Microsoft.Xna.Framework;

@@ -36,7 +36,7 @@ namespace GrenadeGame.MENU.Child
             _input = input;
             _screenSize = screenSize;
             _menuSprite = Content.Load<Texture2D>("MENU/LevelComplete/SubMenu");
-            _customer = Content.Load<Texture2D>("customer/customerAS");
+            _customer = Content.Load<Texture2D>("Customer/CustomerAS");
             _lvlScoreSprite = Content.Load<Texture2D>("MENU/LevelComplete/level score");
             _totalScoreSprite = Content.Load<Texture2D>("MENU/LevelComplete/total score");
             _font = Content.Load<SpriteFont>("MENU/LevelComplete/Score");

@@ -303,7 +303,7 @@ namespace GrenadeGame.MENU
             OnBlackInOut(1000, false);
             _disableControl = false;
 
-            if (_gStateToSet == GameStates.Game)
+            if (_gStateToSet == GameStates.InGame)
             {
                 _completeMenu.SetTutorial(false);
                 OnToGame(this, false);
@@ -384,7 +384,6 @@ namespace GrenadeGame.MENU
                         {
                             if (_introCtr[i] > 0)
                             {
-                                if(i < _introCtr.Length - 1)
                                     _introCtr[i] -= time.ElapsedGameTime.Milliseconds;
                                 _currentIntro = _intros[i];
                                 if (_introCtr[i] - 1000 < 0 && i < _introCtr.Length - 1 && !_introPlayed[i])

@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 
 using GrenadeGame.GameObjects.Customer;
-using GrenadeGame.GameObjects.Weapon;
 using GrenadeGame.Globals;
 using GrenadeGame.GameObjects;
 
@@ -22,7 +21,7 @@ namespace GrenadeGame.GameObjects.Hazzards
         List<Explosion> _explosions = new List<Explosion>();
 
         #region Initialisation
-        public TNTCollection(Texture2D sprite, Vector2 spriteSize, Texture2D explosionSprite, Vector2 expSpriteSize, FarseerGames.FarseerPhysics.PhysicsSimulator pS, Customer customer, SoundBank soundBank)
+        public TNTCollection(Texture2D sprite, Vector2 spriteSize, Texture2D explosionSprite, Vector2 expSpriteSize, FarseerGames.FarseerPhysics.PhysicsSimulator pS, Customer.Customer customer, SoundBank soundBank)
             : base(sprite, spriteSize, pS, customer, soundBank)
         {
             _expSpriteSize = expSpriteSize;

@@ -68,7 +68,7 @@ namespace GrenadeGame.GameObjects.Enemies.Chainsaws
         private bool OnCollision(Geom geom1, Geom geom2, ContactList contactList)
         {
             GameObject go = null;
-            if (CheckCollision(geom1, geom2, out go) && go.isAlive())
+            if (CheckCollision(geom1, geom2, ref go) && go.isAlive())
             {
                 if (!_cue.IsPlaying && _isPlaying)
                 {

@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Audio;
 using FarseerGames.FarseerPhysics;
 using GrenadeGame.Graphics;
-using GrenadeGame.Interface.CustomerInterface;
 using GrenadeGame.GameObjects.Customer;
 using GrenadeGame.GameObjects.FloatingText;
 using FarseerGames.FarseerPhysics.Collisions;

@@ -7,8 +7,6 @@ using FarseerGames.FarseerPhysics.Factories;
 using FarseerGames.FarseerPhysics.Collisions;
 using GrenadeGame.GameObjects.Customer;
 using GrenadeGame.Graphics;
-using GrenadeGame.GameObjects.Collectables.Bamboos;
-using GrenadeGame.GameObjects.Structures;
 using GrenadeGame.GameObjects.Grenades;
 
 namespace GrenadeGame.GameObjects.Enemies

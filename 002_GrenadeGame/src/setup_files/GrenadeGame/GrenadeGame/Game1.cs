@@ -7,14 +7,12 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
 using GrenadeGame.Camera;
 using GrenadeGame.GameObjects;
 using GrenadeGame.UIs;
 using GrenadeGame.Levels;
 using FarseerGames.FarseerPhysics;
-using GrenadeGame.GameObjects.Player;
 using GrenadeGame.Audio;
 using GrenadeGame.MENU;
 
@@ -26,7 +24,6 @@ namespace GrenadeGame
     /// This is the main type for your game
     /// </summary>
 
-    enum GameStates { Menu, InGame, Victory, Defeat, Pause, GameComplete };
     public class Game1 : Microsoft.Xna.Framework.Game
     {
         GraphicsDeviceManager graphics;
@@ -233,7 +230,7 @@ namespace GrenadeGame
             crosshairs = Content.Load<Texture2D>("crosshair");
             background = Content.Load<Texture2D>("BigBkgrndSM");
 
-            _blackSprite = new Texture2D(GraphicsDevice, (int)screenSize.X, (int)screenSize.Y, 0, TextureUsage.AutoGenerateMipMap, SurfaceFormat.Color);
+            _blackSprite = new Texture2D(GraphicsDevice, (int)screenSize.X, (int)screenSize.Y, false, SurfaceFormat.Color);
 
             // set the color to an array of 1D textures and set each index of the texture array
             Color[] color = new Color[(int)(screenSize.X * screenSize.Y)];
@@ -396,7 +393,7 @@ namespace GrenadeGame
                 case GameStates.InGame:
 
 
-                    spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState, camera.CameraMatrix);
+                    spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend, null, null, null, null, camera.CameraMatrix);
 
                     spriteBatch.Draw(background, new Rectangle(0, (int)screenSize.Y - background.Height, background.Width, background.Height), Color.White);
                     spriteBatch.Draw(background, new Rectangle(background.Width, (int)screenSize.Y - background.Height, background.Width, background.Height), Color.White);
@@ -429,7 +426,7 @@ namespace GrenadeGame
             #region BlackScreen
             if (_screenBlackInCtr > 0 || _screenBlackOutCtr > 0)
             {
-                spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
+                spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
 
                 _alpha = 0;
                 if (_screenBlackInCtr > 0)

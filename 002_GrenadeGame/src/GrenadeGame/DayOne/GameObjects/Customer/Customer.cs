@@ -6,10 +6,8 @@ using FarseerGames.FarseerPhysics;
 using FarseerGames.FarseerPhysics.Dynamics;
 using FarseerGames.FarseerPhysics.Factories;
 using FarseerGames.FarseerPhysics.Collisions;
-using FarseerGames.FarseerPhysics.Dynamics.Springs;
 using GrenadeGame.Graphics;
 using GrenadeGame.GameObjects.FloatingText;
-using GrenadeGame.GameObjects.Collectables.Bamboos;
 using GrenadeGame.GameObjects.Enemies;
 
 namespace GrenadeGame.GameObjects.Customer

@@ -11,7 +11,6 @@ using FarseerGames.FarseerPhysics;
 using GrenadeGame.GameObjects;
 using GrenadeGame.GameObjects.FloatingText;
 using GrenadeGame.Graphics;
-using GrenadeGame.Physics;
 
 namespace GrenadeGame.GameObjects.Customer
 {

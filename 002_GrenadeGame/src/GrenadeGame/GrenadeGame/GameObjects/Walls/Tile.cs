@@ -42,7 +42,7 @@ namespace GrenadeGame.GameObjects.Walls
 
         private void CreateTexture()
         {
-            Texture2D tile = new Texture2D(_gD, (int)_size.X, (int)_size.Y, 1, TextureUsage.AutoGenerateMipMap, SurfaceFormat.Color);
+            Texture2D tile = new Texture2D(_gD, (int)_size.X, (int)_size.Y, false, SurfaceFormat.Color);
             Color[] spritePixelData = new Color[_sprite.Height * _sprite.Width];
             Color[] tilePixels = new Color[(int)(_size.X * _size.Y)];
             _sprite.GetData<Color>(spritePixelData);

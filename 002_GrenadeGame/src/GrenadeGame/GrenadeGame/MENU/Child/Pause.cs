@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Input;
 using GrenadeGame.Camera;
 using GrenadeGame.Graphics;
 using GrenadeGame.MENU.Child.Dialogs;
-using GrenadeGame.MENU.Parent;
 
 namespace GrenadeGame.MENU.Child
 {
@@ -50,7 +49,7 @@ namespace GrenadeGame.MENU.Child
             _input = input;
             _screenSize = screenSize;
             _menuSprite = Content.Load<Texture2D>("MENU/Pause/PauseMenu");
-            _customer = Content.Load<Texture2D>("customer/customerAS");
+            _customer = Content.Load<Texture2D>("Customer/CustomerAS");
 
             _mmDialog = new MainMenuDialog(Content, screenSize, input); 
             _mmDialog.OnReturn += new MainMenuDialog.ReturnDelegate(_mmDialog_OnReturn);

@@ -10,7 +10,7 @@ namespace GrenadeGame.GameObjects
         protected PhysicsSimulator _pS;
         protected Texture2D _sprite;
         protected Vector2 _spriteSize;
-        protected Customer _customer;
+        protected Customer.Customer _customer;
         protected SoundBank _soundBank;
         protected bool _isPlaying = true;
 
@@ -21,7 +21,7 @@ namespace GrenadeGame.GameObjects
             _spriteSize = spriteSize;
             _pS = pS;
         }
-        public GameObjectCollection(Texture2D sprite, Vector2 spriteSize, PhysicsSimulator pS, Customer customer, SoundBank soundBank)
+        public GameObjectCollection(Texture2D sprite, Vector2 spriteSize, PhysicsSimulator pS, Customer.Customer customer, SoundBank soundBank)
         {
             _soundBank = soundBank;
             _sprite = sprite;
@@ -34,13 +34,13 @@ namespace GrenadeGame.GameObjects
             _sprite = sprite;
             _pS = pS;
         }
-        public GameObjectCollection(Texture2D sprite, PhysicsSimulator pS, Customer customer, SoundBank soundBank)
+        public GameObjectCollection(Texture2D sprite, PhysicsSimulator pS, Customer.Customer customer, SoundBank soundBank)
         {
             _soundBank = soundBank;
             _sprite = sprite;
             _pS = pS;
         }
-        public GameObjectCollection( PhysicsSimulator pS, Customer customer, SoundBank soundBank)
+        public GameObjectCollection( PhysicsSimulator pS, Customer.Customer customer, SoundBank soundBank)
         {
             _soundBank = soundBank;
             _pS = pS;

@@ -10,7 +10,6 @@ using FarseerGames.FarseerPhysics.Collisions;
 using GrenadeGame.GameObjects.FloatingText;
 using GrenadeGame.GameObjects.Customer;
 using GrenadeGame.Graphics;
-using GrenadeGame.GameObjects.Particles;
 
 namespace GrenadeGame.GameObjects.Collectables.Feathers
 {

@@ -10,10 +10,10 @@ namespace GrenadeGame.GameObjects.Collectables.TeddyBears
     class TeddyBear : GameObject
     {
         #region Instance Variables
-        Customer _customer;
+        Customer.Customer _customer;
         #endregion
         #region Constructors
-        public TeddyBear(Texture2D sprite, Vector2 position, PhysicsSimulator pS, Customer customer) : base(sprite, new Rectangle((int)position.X, (int)position.Y, sprite.Width, sprite.Height), pS)
+        public TeddyBear(Texture2D sprite, Vector2 position, PhysicsSimulator pS, Customer.Customer customer) : base(sprite, new Rectangle((int)position.X, (int)position.Y, sprite.Width, sprite.Height), pS)
         {
             _customer = customer;
             AddBody(true);

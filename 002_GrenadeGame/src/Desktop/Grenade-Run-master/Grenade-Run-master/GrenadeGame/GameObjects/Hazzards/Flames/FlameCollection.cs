@@ -14,7 +14,7 @@ namespace GrenadeGame.GameObjects.Hazzards.Flames
 
         #region Constructors
 
-        public FlameCollection(Texture2D sprite, Vector2 spriteSize, PhysicsSimulator pS, Customer customer, SoundBank soundBank)
+        public FlameCollection(Texture2D sprite, Vector2 spriteSize, PhysicsSimulator pS, Customer.Customer customer, SoundBank soundBank)
             : base(sprite, spriteSize, pS, customer, soundBank)
         {
             _customer = customer;

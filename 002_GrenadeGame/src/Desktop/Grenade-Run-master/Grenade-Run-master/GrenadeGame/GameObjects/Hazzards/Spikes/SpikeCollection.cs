@@ -14,7 +14,7 @@ namespace GrenadeGame.GameObjects.Hazzards.Spikes
 
         #region Constructors
 
-        public SpikeCollection(Texture2D sprite, Vector2 spriteSize, PhysicsSimulator pS, Customer customer, SoundBank soundBank)
+        public SpikeCollection(Texture2D sprite, Vector2 spriteSize, PhysicsSimulator pS, Customer.Customer customer, SoundBank soundBank)
             : base(sprite, spriteSize, pS, customer, soundBank)
         {
             _customer = customer;

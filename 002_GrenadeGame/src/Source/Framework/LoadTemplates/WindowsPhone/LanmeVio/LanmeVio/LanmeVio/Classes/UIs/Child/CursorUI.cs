@@ -7,14 +7,10 @@ using Microsoft.Xna.Framework.Input;
 using GrenadeGame.Camera;
 using GrenadeGame.GameObjects;
 using GrenadeGame.GameObjects.Collectables;
-using GrenadeGame.GameObjects.Projectiles;
-using GrenadeGame.GameObjects.Projectiles.Grenades;
 using GrenadeGame.GameObjects.Hazzards;
 using GrenadeGame.Graphics;
 using GrenadeGame.Audio;
-using GrenadeGame.GUI;
 using GrenadeGame.GameObjects.Enemies;
-using GrenadeGame.LvlObjects;
 using GrenadeGame.UIs;
 using GrenadeGame;
 namespace GrenadeGame.UIs.Child

@@ -6,7 +6,6 @@ using FarseerGames.FarseerPhysics;
 using GrenadeGame.Graphics;
 using GrenadeGame.Camera;
 using Microsoft.Xna.Framework.Audio;
-using GrenadeGame.GameObjects.Projectiles;
 using GrenadeGame.GameObjects.Hazzards;
 using GrenadeGame.GameObjects.Customer;
 using FarseerGames.FarseerPhysics.Collisions;
