@@ -7,6 +7,9 @@ using System.Threading;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Input;
+using GrenadeGame.Camera;
+using GrenadeGame.GameObjects;
+using GrenadeGame.UIs;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -129,6 +132,54 @@ namespace GrenadeGame.Tests
             Buttons[] order = { Buttons.A, Buttons.B, Buttons.X, Buttons.Y, Buttons.Back, Buttons.BigButton, Buttons.Start, Buttons.LeftStick, Buttons.RightStick,
                 Buttons.LeftShoulder, Buttons.RightShoulder, Buttons.DPadUp, Buttons.DPadDown, Buttons.DPadLeft, Buttons.DPadRight };
             return Array.IndexOf(order, button);
+        }
+
+        /// <summary>from the intro, Start, then Play on the main menu: the first main level</summary>
+        public void StartPlaying()
+        {
+            Press(Buttons.Start);
+            Press(Buttons.DPadDown);
+            Press(Buttons.A);
+            Seconds(1.2);
+        }
+
+        public GameObjectsCollection Level
+        {
+            get { return Get<GameObjectsCollection>("GOCollection"); }
+        }
+
+        /// <summary>loads a level made of MapImporter's lines into the running game, as LevelCollection's maps are</summary>
+        public void Load(string customer, string tiles = "", string tnt = "", string flame = "", string spike = "", string invincibility = "", string medkit = "",
+            string juice = "", string feather = "", string teddy = "", string scoreItem = "", string chainsaw = "", string tractor = "", string manager = "", int timer = 120)
+        {
+            Level.LoadMap(Import(string.Join("\n", "1200,800", tiles, customer, tnt, flame, spike, invincibility, medkit, juice, feather, teddy, scoreItem, chainsaw, tractor, manager, timer.ToString())));
+        }
+
+        public static MapImporter.mapStruct Import(string map)
+        {
+            string file = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(file, map);
+            return new MapImporter.MapImporter().Import(file, null);
+        }
+
+        /// <summary>moves the grenade hand with the left stick until it points at a place in the level</summary>
+        public void Aim(Vector2 world)
+        {
+            UI ui = Get<UI>("_UI");
+            for (int i = 0; i < 300; i++)
+            {
+                Vector2 miss = Vector2.Transform(world, Get<Camera2D>("camera").CameraMatrix) - ui.GetPosition();
+                int axis = Math.Abs(miss.X) >= 0.5f ? 0 : 1;
+                float distance = axis == 0 ? miss.X : -miss.Y;
+                if (Math.Abs(distance) < 0.5f) break;
+                SDL_JoystickSetVirtualAxis(_pad, 4, Math.Abs(distance) < 10 ? short.MaxValue : short.MinValue);
+                Stick(axis, Math.Sign(distance));
+                Frames(1);
+                Stick(axis, 0);
+            }
+            SDL_JoystickSetVirtualAxis(_pad, 4, short.MinValue);
+            Stick(0, 0);
+            Frames(1);
         }
 
         /// <summary>reads a private field along a dotted path, e.g. "_menuCollection._state"</summary>
