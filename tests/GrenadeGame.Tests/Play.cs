@@ -9,6 +9,7 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Input;
 using GrenadeGame.Camera;
 using GrenadeGame.GameObjects;
+using GrenadeGame.MENU;
 using GrenadeGame.UIs;
 using Xunit;
 
@@ -41,6 +42,11 @@ namespace GrenadeGame.Tests
         /// </summary>
         public static void Run(Action<Play> test)
         {
+            Run(() => new Game1(), test);
+        }
+
+        public static void Run(Func<Game> start, Action<Play> test)
+        {
             Exception error = null;
             using (ManualResetEventSlim done = new ManualResetEventSlim())
             {
@@ -48,7 +54,7 @@ namespace GrenadeGame.Tests
                 {
                     try
                     {
-                        using (Play play = new Play(new Game1()))
+                        using (Play play = new Play(start()))
                             test(play);
                     }
                     catch (Exception e)
@@ -132,6 +138,17 @@ namespace GrenadeGame.Tests
             Buttons[] order = { Buttons.A, Buttons.B, Buttons.X, Buttons.Y, Buttons.Back, Buttons.BigButton, Buttons.Start, Buttons.LeftStick, Buttons.RightStick,
                 Buttons.LeftShoulder, Buttons.RightShoulder, Buttons.DPadUp, Buttons.DPadDown, Buttons.DPadLeft, Buttons.DPadRight };
             return Array.IndexOf(order, button);
+        }
+
+        /// <summary>whether the game asked its platform to end the run</summary>
+        public bool Exiting
+        {
+            get { return (int)Get(_platform, "_isExiting") > 0; }
+        }
+
+        public MenuStates Menu
+        {
+            get { return Get<MenuStates>("_menuCollection._state"); }
         }
 
         /// <summary>from the intro, Start, then Play on the main menu: the first main level</summary>
