@@ -49,16 +49,7 @@ namespace GrenadeGame.GameObjects.Enemies.Chainsaws
             {
                 _soundBank.PlayCue("Chaindeath");
             }
-            sender.RemoveBody();
-            
-            Random rnd = new Random();
-            _pFactory.Clear();
-            for (int i = 0; i < _pFactory.ParticleSystem.Count; i++)
-            {
-                _pFactory.Activate(i, 1, sender.Position, ref rnd);
-            }
-
-            _customer.AddScore(_score);
+            Burst(_score);
         }
 
         private void Chainsaw_OnDamage(GameObject sender, GameObject source, int dmg)

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -41,16 +40,7 @@ namespace GrenadeGame.GameObjects.Enemies.Managers
             {
                 _soundBank.PlayCue("Death-gib");
             }
-            sender.RemoveBody();
-
-            Random rnd = new Random();
-            _pFactory.Clear();
-            for (int i = 0; i < _pFactory.ParticleSystem.Count; i++)
-            {
-                _pFactory.Activate(i, 1, sender.Position, ref rnd);
-            }
-
-            _customer.AddScore(_score);
+            Burst(_score);
         }
 
         private bool OnCollision(Geom geom1, Geom geom2, ContactList contactList)

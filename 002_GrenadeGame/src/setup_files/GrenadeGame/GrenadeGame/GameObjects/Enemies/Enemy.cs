@@ -230,6 +230,23 @@ namespace GrenadeGame.GameObjects.Enemies
             return _myState.ToString();
         }
 
+        /// <summary>
+        /// The enemy is dead: out of the simulator, every particle system bursts, the customer scores.
+        /// </summary>
+        protected void Burst(int score)
+        {
+            RemoveBody();
+
+            Random rnd = new Random();
+            _pFactory.Clear();
+            for (int i = 0; i < _pFactory.ParticleSystem.Count; i++)
+            {
+                _pFactory.Activate(i, 1, Position, ref rnd);
+            }
+
+            _customer.AddScore(score);
+        }
+
 
         #endregion
     }
