@@ -59,8 +59,7 @@ namespace GrenadeGame.Tests
                 play.Press(Buttons.A);
                 Assert.False(play.Exiting);
                 play.Press(Buttons.A);
-                play.Press(Buttons.DPadUp);
-                play.Press(Buttons.A);
+                play.Yes();
                 play.Frames(1);
                 Assert.True(play.Exiting);
             });
@@ -72,7 +71,7 @@ namespace GrenadeGame.Tests
             Play.Run(play =>
             {
                 play.Press(Buttons.Start);
-                play.Press(Buttons.A);
+                play.Choose(0);
                 play.Seconds(1.2);
                 Assert.Equal(MenuStates.Tutorial, play.Menu);
                 for (int i = 0; i < 6; i++) play.Press(Buttons.A);
@@ -94,8 +93,7 @@ namespace GrenadeGame.Tests
             Play.Run(play =>
             {
                 play.Press(Buttons.Start);
-                for (int i = 0; i < 4; i++) play.Press(Buttons.DPadDown);
-                play.Press(Buttons.A);
+                play.Choose(4);
                 play.Seconds(1.2);
                 Assert.Equal(MenuStates.Credits, play.Menu);
                 int top = play.Get<int>("_menuCollection._credits.Y");
@@ -113,19 +111,16 @@ namespace GrenadeGame.Tests
             Play.Run(play =>
             {
                 play.Press(Buttons.Start);
-                for (int i = 0; i < 3; i++) play.Press(Buttons.DPadDown);
-                play.Press(Buttons.A);
+                play.Choose(3);
                 play.Seconds(1.2);
                 Assert.Equal(MenuStates.Options, play.Menu);
 
-                play.Press(Buttons.DPadDown);
-                play.Press(Buttons.A);
+                play.Choose(1);
                 Assert.False(play.Get<bool>("settings.FX"));
                 Assert.False(play.Get<bool>("GOCollection._tntCollection._isPlaying"));
                 Assert.False(play.Get<bool>("GOCollection._customer._isPlaying"));
 
-                play.Press(Buttons.DPadDown);
-                play.Press(Buttons.A);
+                play.Choose(1);
                 Assert.Equal(new[] { "ThemeOfGoony" }, play.Get<System.Collections.Generic.List<string>>("_ambient._active"));
                 play.Press(Buttons.DPadUp);
                 play.Press(Buttons.DPadUp);
@@ -144,14 +139,7 @@ namespace GrenadeGame.Tests
             Play.Run(play =>
             {
                 Assert.Contains(play.Get<System.Collections.Generic.List<Audio.Sound>>("_ambient._sounds"), sound => sound.Name() == "ThemeOfGoony" && sound.IsPlaying());
-                play.Press(Buttons.Start);
-                play.Press(Buttons.A);
-                play.Seconds(1.2);
-                for (int i = 0; i < 6; i++) play.Press(Buttons.A);
-                play.Press(Buttons.B);
-                play.Press(Buttons.A);
-                play.Press(Buttons.A);
-
+                play.StartTutorial();
                 play.Seconds(3.2);
                 UIs.UI ui = play.Get<UIs.UI>("_UI");
                 Assert.True(ui.IsTalking());

@@ -151,13 +151,35 @@ namespace GrenadeGame.Tests
             get { return Get<MenuStates>("_menuCollection._state"); }
         }
 
+        /// <summary>moves a menu's cursor down to an item (from the top) and picks it</summary>
+        public void Choose(int item)
+        {
+            for (int i = 0; i < item; i++) Press(Buttons.DPadDown);
+            Press(Buttons.A);
+        }
+
+        /// <summary>answers a dialog (its cursor starts on No) with Yes</summary>
+        public void Yes()
+        {
+            Press(Buttons.DPadUp);
+            Press(Buttons.A);
+        }
+
         /// <summary>from the intro, Start, then Play on the main menu: the first main level</summary>
         public void StartPlaying()
         {
             Press(Buttons.Start);
-            Press(Buttons.DPadDown);
-            Press(Buttons.A);
+            Choose(1);
             Seconds(1.2);
+        }
+
+        /// <summary>from the intro, Start, then Tutorial, through its slides (A on the question) to the first tutorial level</summary>
+        public void StartTutorial()
+        {
+            Press(Buttons.Start);
+            Choose(0);
+            Seconds(1.2);
+            for (int i = 0; i < 9; i++) Press(Buttons.A);
         }
 
         public GameObjectsCollection Level

@@ -37,10 +37,8 @@ namespace GrenadeGame.Tests
                 Assert.NotSame(first, play.Get<object>("LCollection._curLevel"));
 
                 WinLevel(play);
-                play.Press(Buttons.DPadDown);
-                play.Press(Buttons.A);
-                play.Press(Buttons.DPadUp);
-                play.Press(Buttons.A);
+                play.Choose(1);
+                play.Yes();
                 play.Seconds(1.2);
                 Assert.Equal(MenuStates.MainMenu, play.Menu);
             });
@@ -82,9 +80,7 @@ namespace GrenadeGame.Tests
                 play.Seconds(1);
                 Assert.Equal(timer, play.Get<PlayerSettings>("playerSettings").timer);
 
-                play.Press(Buttons.DPadDown);
-                play.Press(Buttons.DPadDown);
-                play.Press(Buttons.A);
+                play.Choose(2);
                 play.Seconds(1.2);
                 Assert.Equal(MenuStates.Options, play.Menu);
                 play.Press(Buttons.B);
@@ -98,17 +94,13 @@ namespace GrenadeGame.Tests
 
                 play.Seconds(2);
                 play.Press(Buttons.Start);
-                play.Press(Buttons.DPadDown);
-                play.Press(Buttons.A);
+                play.Choose(1);
                 Assert.Equal(GameStates.InGame, play.Get<GameStates>("_gameState"));
                 Assert.Equal(120, play.Get<PlayerSettings>("playerSettings").timer, 0.1);
 
                 play.Press(Buttons.Start);
-                play.Press(Buttons.DPadDown);
-                play.Press(Buttons.DPadDown);
-                play.Press(Buttons.A);
-                play.Press(Buttons.DPadUp);
-                play.Press(Buttons.A);
+                play.Choose(2);
+                play.Yes();
                 play.Seconds(1.2);
                 Assert.Equal(MenuStates.MainMenu, play.Menu);
             });
@@ -123,13 +115,7 @@ namespace GrenadeGame.Tests
             {
                 Play.Run(play =>
                 {
-                    play.Press(Buttons.Start);
-                    play.Press(Buttons.A);
-                    play.Seconds(1.2);
-                    for (int i = 0; i < 6; i++) play.Press(Buttons.A);
-                    play.Press(Buttons.B);
-                    play.Press(Buttons.A);
-                    play.Press(Buttons.A);
+                    play.StartTutorial();
                     for (int level = 0; level < 6; level++)
                     {
                         Assert.Equal(GameStates.InGame, play.Get<GameStates>("_gameState"));
