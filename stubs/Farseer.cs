@@ -85,12 +85,12 @@ namespace FarseerGames.FarseerPhysics
             if (a.Body.IsStatic && b.Body.IsStatic) return;
             if ((a.CollisionCategories & b.CollidesWith) == CollisionCategory.None &&
                 (b.CollisionCategories & a.CollidesWith) == CollisionCategory.None) return;
-            if (!InSimulation(a) || !InSimulation(b)) return;
 
             AABB boxA = a.AABB, boxB = b.AABB;
             float overlapX = Math.Min(boxA.Max.X, boxB.Max.X) - Math.Max(boxA.Min.X, boxB.Min.X);
             float overlapY = Math.Min(boxA.Max.Y, boxB.Max.Y) - Math.Max(boxA.Min.Y, boxB.Min.Y);
             if (overlapX <= 0 || overlapY <= 0) return;
+            if (!InSimulation(a) || !InSimulation(b)) return;
 
             ContactList contacts = new ContactList();
             bool resolve = a.RaiseCollision(b, contacts);
