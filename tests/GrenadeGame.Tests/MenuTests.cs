@@ -9,19 +9,17 @@ namespace GrenadeGame.Tests
     public class MenuTests
     {
         [Fact]
-        public void TheIntroPlaysIntoTheMainMenuAndStartSkipsIt()
+        public void TheIntroFadesIntoTheTitleSlideWhichWaitsForStart()
         {
             Play.Run(play =>
             {
+                object[] intros = play.Get<object[]>("_menuCollection._intros");
+                Assert.Same(intros[0], play.Get<object>("_menuCollection._currentIntro"));
+                play.Seconds(5);
+                Assert.Same(intros[1], play.Get<object>("_menuCollection._currentIntro"));
+                play.Seconds(20);
                 Assert.Equal(MenuStates.Intro, play.Menu);
-                play.Seconds(8.5);
-                Assert.Equal(MenuStates.Intro, play.Menu);
-                play.Seconds(1.5);
-                Assert.Equal(MenuStates.MainMenu, play.Menu);
-            });
-            Play.Run(play =>
-            {
-                play.Seconds(1);
+                Assert.Same(intros[1], play.Get<object>("_menuCollection._currentIntro"));
                 play.Press(Buttons.Start);
                 Assert.Equal(MenuStates.MainMenu, play.Menu);
             });

@@ -384,6 +384,7 @@ namespace GrenadeGame.MENU
                         {
                             if (_introCtr[i] > 0)
                             {
+                                if(i < _introCtr.Length - 1)
                                     _introCtr[i] -= time.ElapsedGameTime.Milliseconds;
                                 _currentIntro = _intros[i];
                                 if (_introCtr[i] - 1000 < 0 && i < _introCtr.Length - 1 && !_introPlayed[i])
