@@ -39,6 +39,7 @@ namespace GrenadeGame.GameObjects
             _soundBank = soundBank;
             _sprite = sprite;
             _pS = pS;
+            _customer = customer;
         }
         public GameObjectCollection( PhysicsSimulator pS, Customer.Customer customer, SoundBank soundBank)
         {
