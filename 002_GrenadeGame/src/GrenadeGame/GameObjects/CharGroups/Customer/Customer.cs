@@ -334,7 +334,7 @@ namespace GrenadeGame.GameObjects.Customer
 
         public bool isInvincible()
         {
-            return _isVulnerable;
+            return !_isVulnerable;
         }
 
         public bool isJuiced()
