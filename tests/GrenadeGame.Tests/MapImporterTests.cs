@@ -39,7 +39,7 @@ namespace GrenadeGame.Tests
         {
             string root = AppContext.BaseDirectory;
             while (!File.Exists(Path.Combine(root, "GrenadeRun.sln"))) root = Path.GetDirectoryName(root.TrimEnd('/'));
-            string levels = Path.Combine(root, "002_GrenadeGame", "Content", "Levels");
+            string levels = Path.Combine(root, "GrenadeGame", "Content", "Levels");
             ContentManager content = new ContentManager(new GameServiceContainer(), "Content");
 
             string[] maps = Directory.GetFiles(levels, "*.txt", SearchOption.AllDirectories);
