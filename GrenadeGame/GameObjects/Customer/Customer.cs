@@ -50,8 +50,8 @@ namespace GrenadeGame.GameObjects.Customer
             _auraSprite = auraSprite;
             
             AddBody(false);
-            _geom.CollisionCategories = (CollisionCategory)(0x0010);
-            _geom.CollidesWith = (CollisionCategory)(0x7FFFFFF7);
+            _geom.CollisionCategories = CollisionCategory.Cat5;
+            _geom.CollidesWith = CollisionCategory.All & ~CollisionCategory.Cat4;
 
             int _aWidth = (int)spriteSize.X;
             int _aHeight = (int)spriteSize.Y;
@@ -97,8 +97,8 @@ namespace GrenadeGame.GameObjects.Customer
             RemoveBody();
             AddBody(false);
             
-            _geom.CollisionCategories = (CollisionCategory)(0x0010);
-            _geom.CollidesWith = (CollisionCategory)(0x7FFFFFF3);  
+            _geom.CollisionCategories = CollisionCategory.Cat5;
+            _geom.CollidesWith = CollisionCategory.All & ~CollisionCategory.Cat3 & ~CollisionCategory.Cat4;  
             
             _pFactory.Clear();
 
