@@ -92,8 +92,7 @@ namespace GrenadeGame.Camera
         public Vector2 LeftStickPosition
         {
             get {
-                    GamePadThumbSticks thumbs = _currentGamepadState.ThumbSticks;
-                    return new Vector2(thumbs.Left.X, -CurrentGamepadState.ThumbSticks.Left.Y);
+                    return new Vector2(_currentGamepadState.ThumbSticks.Left.X, -CurrentGamepadState.ThumbSticks.Left.Y);
             }
         }
 
@@ -104,8 +103,7 @@ namespace GrenadeGame.Camera
         {
             get
             {
-                GamePadThumbSticks thumbs = _currentGamepadState.ThumbSticks;
-                return new Vector2(thumbs.Right.X, -_currentGamepadState.ThumbSticks.Right.Y);
+                return new Vector2(_currentGamepadState.ThumbSticks.Right.X, -_currentGamepadState.ThumbSticks.Right.Y);
             }
         }
 
@@ -116,8 +114,7 @@ namespace GrenadeGame.Camera
         {
             get
             {
-                GamePadThumbSticks thumbs = _currentGamepadState.ThumbSticks;
-                Vector2 left = thumbs.Left - _lastGamepadState.ThumbSticks.Left;
+                Vector2 left = _currentGamepadState.ThumbSticks.Left - _lastGamepadState.ThumbSticks.Left;
                 return new Vector2(left.X, -left.Y);
             }
         }
@@ -129,8 +126,7 @@ namespace GrenadeGame.Camera
         {
             get
             {
-                GamePadThumbSticks thumbs = _currentGamepadState.ThumbSticks;
-                Vector2 right = thumbs.Right - _lastGamepadState.ThumbSticks.Right;
+                Vector2 right = _currentGamepadState.ThumbSticks.Right - _lastGamepadState.ThumbSticks.Right;
                 return new Vector2(right.X, -right.Y);
             }
         }
@@ -158,8 +154,7 @@ namespace GrenadeGame.Camera
         {
             get
             {
-                GamePadTriggers triggers = _currentGamepadState.Triggers;
-                return triggers.Left - _lastGamepadState.Triggers.Left;
+                return _currentGamepadState.Triggers.Left - _lastGamepadState.Triggers.Left;
             }
         }
 
@@ -170,8 +165,7 @@ namespace GrenadeGame.Camera
         {
             get
             {
-                GamePadTriggers triggers = _currentGamepadState.Triggers;
-                return triggers.Right - _lastGamepadState.Triggers.Right;
+                return _currentGamepadState.Triggers.Right - _lastGamepadState.Triggers.Right;
             }
         }
 

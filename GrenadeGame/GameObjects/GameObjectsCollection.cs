@@ -35,7 +35,6 @@ using GrenadeGame.GameObjects.Collectables.Invincibilities;
 using GrenadeGame.GameObjects.Collectables.ScoreItems;
 using GrenadeGame.GameObjects.FloatingText;
 using GrenadeGame.Graphics;
-using GrenadeGame.Camera;
 
 namespace GrenadeGame.GameObjects
 {
@@ -648,10 +647,7 @@ namespace GrenadeGame.GameObjects
             playerSettings.hp = _customer.getHPPercent();
             playerSettings.score = _customer.getScore();
 
-            Matrix cMatrix = Matrix.Invert(_camera.CameraMatrix);
-            Vector2 cCursorPosition = Vector2.Transform(cursorPosition, cMatrix);
-
-            Vector2 screenPosition = _camera.Position;
+            Vector2 cCursorPosition = Vector2.Transform(cursorPosition, Matrix.Invert(_camera.CameraMatrix));
 
             Boolean shouldTrack = (_customer.getBody().Moves && _gameState != GameStates.Defeat);
             if (shouldTrack || trackingTimeout > 0) {

@@ -67,7 +67,7 @@ namespace GrenadeGame.Graphics
         public void Draw(SpriteBatch batch)
         {
            batch.Draw(_sprite, new Rectangle((int)_position.X, (int)_position.Y, 
-                (int)(_scale * _sprite.Width), (int)(_scale * _sprite.Height)), new Nullable<Rectangle>(new Rectangle(0, 0, _sprite.Width, _sprite.Height)),
+                (int)(_scale * _sprite.Width), (int)(_scale * _sprite.Height)), new Rectangle(0, 0, _sprite.Width, _sprite.Height),
                 Color.White, _rotation, new Vector2(_sprite.Width / 2, _sprite.Height / 2), SpriteEffects.None, 0.5f);
         }
 

@@ -327,7 +327,7 @@ namespace GrenadeGame.GameObjects.Customer
         {
             if (!_isVulnerable)
             {
-                batch.Draw(_auraSprite, new Rectangle(_boundingBox.Center.X, _boundingBox.Center.Y, _auraSprite.Width * 2, _auraSprite.Height * 2), new Rectangle(0, 0, _auraSprite.Width, _auraSprite.Height), Color.White, 0.0f, new Vector2((float)(_auraSprite.Width / 2), (float)(_auraSprite.Height / 2)), SpriteEffects.None, 0.5f);
+                batch.Draw(_auraSprite, new Rectangle(_boundingBox.Center.X, _boundingBox.Center.Y, _auraSprite.Width * 2, _auraSprite.Height * 2), new Rectangle(0, 0, _auraSprite.Width, _auraSprite.Height), Color.White, 0.0f, new Vector2(_auraSprite.Width / 2, _auraSprite.Height / 2), SpriteEffects.None, 0.5f);
             }
             base.Draw(batch);
         }

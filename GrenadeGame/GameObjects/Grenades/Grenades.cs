@@ -60,7 +60,7 @@ namespace GrenadeGame.GameObjects.Grenades
         // What to do on timeout
         void Grenade_OnTimeout(Grenade sender, Vector2 position)
         {
-            ApplyExplosion(new Vector2((float)(_boundingBox.Center.X), (float)(_boundingBox.Center.Y)));
+            ApplyExplosion(new Vector2(_boundingBox.Center.X, _boundingBox.Center.Y));
         }
         /// <summary>
         /// Update Sometimes has to be overloaded.
@@ -77,7 +77,7 @@ namespace GrenadeGame.GameObjects.Grenades
             {
                 if (OnTimeout != null)
                 {
-                    OnTimeout(this, new Vector2((float)(_boundingBox.X), (float)(_boundingBox.Y)));
+                    OnTimeout(this, new Vector2(_boundingBox.X, _boundingBox.Y));
                     
                 }
             }
@@ -134,7 +134,7 @@ namespace GrenadeGame.GameObjects.Grenades
                         force = force * _power * _powerMult * percentRange;
                         go.getBody().ApplyForce(force);
                     }
-                    go.Damage((int)(percentRange * (float)(_dmg)), this);
+                    go.Damage((int)(percentRange * _dmg), this);
                 }
             }
         }
@@ -165,7 +165,7 @@ namespace GrenadeGame.GameObjects.Grenades
         {
             get
             {
-                return new Vector2((float)(_boundingBox.X + _boundingBox.Width), (float)(_boundingBox.Y + _boundingBox.Height));
+                return new Vector2(_boundingBox.X + _boundingBox.Width, _boundingBox.Y + _boundingBox.Height);
             }
         }
     }

@@ -91,7 +91,7 @@ namespace GrenadeGame.GameObjects.Hazzards
 
                     if (obj.isGrenadeMovable())
                     {
-                        force = force * (float)_power * distFactor * _powerMult;
+                        force = force * _power * distFactor * _powerMult;
                         obj.getBody().ApplyForce(force);
                     }
                     if (obj.isVulnerable())

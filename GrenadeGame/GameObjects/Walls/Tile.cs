@@ -27,11 +27,11 @@ namespace GrenadeGame.GameObjects.Walls
         public void AdjustBody(Rectangle newBox)
         {
             RemoveBody();
-            _body = BodyFactory.Instance.CreateRectangleBody(_pS, (float)newBox.Width, (float)newBox.Height, 1);
+            _body = BodyFactory.Instance.CreateRectangleBody(_pS, newBox.Width, newBox.Height, 1);
             _body.Position = new Vector2(newBox.Center.X, newBox.Center.Y);
             _body.IsStatic = true;
             _body.Rotation = 0;
-            _geom = GeomFactory.Instance.CreateRectangleGeom(_pS, _body, (float)newBox.Width, (float)newBox.Height);
+            _geom = GeomFactory.Instance.CreateRectangleGeom(_pS, _body, newBox.Width, newBox.Height);
             _geom.FrictionCoefficient = 5;
         }
 

@@ -99,7 +99,7 @@ namespace GrenadeGame.MENU.Child
             batch.Draw(_menuSprite, new Rectangle((int)(_screenSize.X / 2 - _menuSprite.Width/2),(int)(_screenSize.Y / 2 - _menuSprite.Height/2), 
                                                   _menuSprite.Width, _menuSprite.Height), Color.White);
             
-            batch.Draw(_customer, new Rectangle((int)_curPosition[_currentCurPos].X, (int)_curPosition[_currentCurPos].Y, 58, 60), new Rectangle((int)chRect, 0, 58, 60), Color.White, 0, _customerSpriteSize /2, SpriteEffects.None, 0.5f);
+            batch.Draw(_customer, new Rectangle((int)_curPosition[_currentCurPos].X, (int)_curPosition[_currentCurPos].Y, 58, 60), new Rectangle(chRect, 0, 58, 60), Color.White, 0, _customerSpriteSize /2, SpriteEffects.None, 0.5f);
             }
             else
             {

@@ -56,8 +56,7 @@ namespace GrenadeGame.UIs.Child
             //if using the gamepad adjust the cursor by withthe velocity scalar
             if (gpad)
             {
-                GamePadState gps = _input.CurrentGamepadState;
-                if (gps.Triggers.Left == 0f)
+                if (_input.CurrentGamepadState.Triggers.Left == 0f)
                 {
                     _position += new Vector2(_input.CurrentGamepadState.ThumbSticks.Left.X * mult, _input.CurrentGamepadState.ThumbSticks.Left.Y * -mult);
                 }

@@ -69,8 +69,7 @@ namespace GrenadeGame.GameObjects.Enemies.Chainsaws
                 go.Damage(_damage, this);
                 if (go.GetType() == typeof(Customer.Customer))
                 {
-                    Customer.Customer cu = (Customer.Customer)go;
-                    if (cu.isJuiced())
+                    if (((Customer.Customer)go).isJuiced())
                     {
                         Damage(getHP(), go);
                         return false;
