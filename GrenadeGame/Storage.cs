@@ -250,7 +250,7 @@ namespace GrenadeGame
         {
             //name of the gamers XML
             string goonyScores = "GoonyScores.xml";
-            bool x = true;
+            bool success = true;
 
             //bail out if null
             if (device == null) return false;
@@ -288,20 +288,20 @@ namespace GrenadeGame
             }
             catch (UnauthorizedAccessException e)
             {
-                x = false;
+                success = false;
             }
             catch (InvalidOperationException e)
             {
-                x = false;
+                success = false;
             }
             catch (IOException e)
             {
-                x = false;
+                success = false;
             }
 
             //close the storage container
             container.Dispose();
-            if (!x) return false;
+            if (!success) return false;
             return true;
         }
 
@@ -312,7 +312,7 @@ namespace GrenadeGame
         {
             //name of gamers scores xml
             String goonyScores = "GoonyScores.xml";
-            bool x = true;
+            bool success = true;
 
             //bail out if null
             if (device == null) return false;
@@ -360,21 +360,21 @@ namespace GrenadeGame
             }
             catch (UnauthorizedAccessException e)
             {
-                x = false;
+                success = false;
             }
             catch (InvalidOperationException e)
             {
-                x = false;
+                success = false;
             }
             catch (IOException e)
             {
-                x = false;
+                success = false;
             }
 
             // close the connection
             container.Dispose();
 
-            if (x)
+            if (success)
             {
                 _topScores = __topScores;
                 return true;

@@ -12,7 +12,7 @@ namespace GrenadeGame.Graphics
         public Dictionary<string, Animation> Animations = new Dictionary<string, Animation>();
         public Rectangle boundingBox;
 
-        private int c = 1;
+        private int updatesLeft = 1;
         private int aCounter;
         private Texture2D texture;
         private string currentAnimation;
@@ -61,7 +61,7 @@ namespace GrenadeGame.Graphics
             updateAnimation = true;
             if (aCounter != 0)
             {
-                c = aCounter;
+                updatesLeft = aCounter;
             }
         }
 
@@ -90,12 +90,12 @@ namespace GrenadeGame.Graphics
 
             if (updateAnimation)
             {
-                if (c > 0)
+                if (updatesLeft > 0)
                 {
                     Animations[currentAnimation].Update(gameTime);
                     if (aCounter != 0)
                     {
-                        c--;
+                        updatesLeft--;
                     }
                 }
             }
@@ -104,7 +104,7 @@ namespace GrenadeGame.Graphics
         // Draws the sprite.
         public void Draw(SpriteBatch batch)
         {
-            if (c > 0)
+            if (updatesLeft > 0)
             {
                 batch.Draw(texture, boundingBox, Animations[currentAnimation].CurrentFrame, Color.White);
             }
@@ -112,7 +112,7 @@ namespace GrenadeGame.Graphics
         // Draws the sprite.
         public void Draw(SpriteBatch batch, float _rotation)
         {
-            if (c > 0)
+            if (updatesLeft > 0)
             {
                 batch.Draw(texture, new Rectangle(boundingBox.X + boundingBox.Width/2, boundingBox.Y + boundingBox.Height/2, boundingBox.Width, boundingBox.Height), Animations[currentAnimation].CurrentFrame, Color.White, _rotation, new Vector2(boundingBox.Width/2, boundingBox.Height/2), SpriteEffects.None, 0.5f);
             }

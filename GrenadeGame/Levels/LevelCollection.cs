@@ -122,11 +122,11 @@ namespace GrenadeGame.Levels
 
             _tutorialLevels.Add(tut2);
 
-            Level tut4 = new Level(_Content, @"Tutorial\Tut3-Pachinko", "Tutorial 3: Pachinko");
-            _tutorialLevels.Add(tut4);
-
-            Level tut3 = new Level(_Content, @"Tutorial\Tut4-Stuntman", "Tutorial 4: Stuntman");
+            Level tut3 = new Level(_Content, @"Tutorial\Tut3-Pachinko", "Tutorial 3: Pachinko");
             _tutorialLevels.Add(tut3);
+
+            Level tut4 = new Level(_Content, @"Tutorial\Tut4-Stuntman", "Tutorial 4: Stuntman");
+            _tutorialLevels.Add(tut4);
 
             Level tut5 = new Level(_Content, @"Tutorial\Tut5-Chopping Mall", "Tutorial 5: Chopping Mall");
             _tutorialLevels.Add(tut5);

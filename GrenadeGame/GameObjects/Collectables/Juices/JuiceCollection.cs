@@ -69,9 +69,9 @@ namespace GrenadeGame.GameObjects.Collectables.Juices
 
         public void Draw(SpriteBatch batch)
         {
-            foreach (Juice feather in juices)
+            foreach (Juice juice in juices)
             {
-                feather.Draw(batch);
+                juice.Draw(batch);
             }
         }
 
