@@ -77,6 +77,7 @@ namespace GrenadeGame.Graphics
                 if (!_active[i].getIsActive())
                 {
                     _active.RemoveAt(i);
+                    i--;
                 }
             }
         }

@@ -1,4 +1,6 @@
 using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using GrenadeGame.Camera;
@@ -20,6 +22,29 @@ namespace GrenadeGame.Tests
         private static GameObject First(Play play, string list)
         {
             return (GameObject)((IList)Play.Get(play.Level, list))[0];
+        }
+
+        /// <summary>runs frames and gives, for each list, how many frames each of its members stayed in it, in the order they left</summary>
+        private static Dictionary<string, List<int>> Lifetimes(Play play, int frames, params string[] lists)
+        {
+            Dictionary<string, List<int>> lifetimes = lists.ToDictionary(list => list, list => new List<int>());
+            Dictionary<string, Dictionary<object, int>> joined = lists.ToDictionary(list => list, list => new Dictionary<object, int>());
+            for (int frame = 0; frame < frames; frame++)
+            {
+                foreach (string list in lists)
+                {
+                    IList members = (IList)Play.Get(play.Level, list);
+                    foreach (object member in members)
+                        joined[list].TryAdd(member, frame);
+                    foreach (object member in joined[list].Keys.Where(member => !members.Contains(member)).ToList())
+                    {
+                        lifetimes[list].Add(frame - joined[list][member]);
+                        joined[list].Remove(member);
+                    }
+                }
+                play.Frames(1);
+            }
+            return lifetimes;
         }
 
         [Fact]
@@ -150,6 +175,35 @@ namespace GrenadeGame.Tests
                 Assert.True(customer.getHP() < 100);
                 Assert.True(customer.getBody().LinearVelocity.X < 0);
                 Assert.True((int)Play.Get(camera, "_shakeTimer") > 0);
+            });
+        }
+
+        [Fact]
+        public void WhatEndsDuringAnUpdateLetsTheRestOfItsListUpdateInThatFrame()
+        {
+            Play.Run(play =>
+            {
+                play.StartPlaying();
+                play.Load("150:510:100:5", tnt: "700:476,780:476", chainsaw: "1000:497:Stationary,1090:497:Stationary", tractor: "350:425:Stationary,490:425:Stationary");
+                play.Seconds(1);
+                play.Aim(new Vector2(280, 300));
+                play.Press(Buttons.A);
+                play.Press(Buttons.A);
+                foreach (string list in new[] { "_tntCollection.tnts", "_chainsawCollection.chainsaws", "_tractorCollection.tractors" })
+                    foreach (GameObject member in ((IList)Play.Get(play.Level, list)).Cast<GameObject>().ToList())
+                        member.Damage(member.getHP(), member);
+
+                string[] explosions = { "_grenadeCollection._explosions", "_tntCollection._explosions", "_chainsawCollection._explosions", "_tractorCollection._explosions" };
+                Dictionary<string, List<int>> lifetimes = Lifetimes(play, 200, explosions.Append("_grenadeCollection._grenades").Append("_fTextCollection._fText").ToArray());
+                List<int> grenades = lifetimes["_grenadeCollection._grenades"];
+                Assert.Equal(2, grenades[1] - grenades[0]);
+                foreach (string list in explosions)
+                {
+                    Assert.Equal(2, lifetimes[list].Count);
+                    Assert.Single(lifetimes[list].Distinct());
+                }
+                Assert.Equal(4, lifetimes["_fTextCollection._fText"].Count);
+                Assert.Single(lifetimes["_fTextCollection._fText"].Distinct());
             });
         }
 

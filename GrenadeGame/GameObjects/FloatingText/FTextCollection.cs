@@ -47,7 +47,7 @@ namespace GrenadeGame.GameObjects.FloatingText
         /// <param name="time">The gameTime</param>
         public void Update(GameTime time)
         {
-            for (int i = 0; i < _fText.Count; i++)
+            for (int i = _fText.Count - 1; i >= 0; i--)
             {
                 _fText[i].Update(time);
             }

@@ -290,12 +290,12 @@ namespace GrenadeGame.GameObjects.Grenades
         public void Update(GameTime time, ref bool active, List<GameObject> objectCollection)
         {
             _objectCollection = objectCollection;
-            for (int i = 0; i < _grenades.Count; i++)
+            for (int i = _grenades.Count - 1; i >= 0; i--)
             {
                 _grenades[i].Update(time, objectCollection);
             }
 
-            for (int i = 0; i < _explosions.Count; i++)
+            for (int i = _explosions.Count - 1; i >= 0; i--)
             {
                 _explosions[i].Update(time);
             }

@@ -90,7 +90,7 @@ namespace GrenadeGame.GameObjects.Hazzards
                 tnts[i].Update(time, objectCollection);
             }
 
-            for (int i = 0; i < _explosions.Count; i++)
+            for (int i = _explosions.Count - 1; i >= 0; i--)
                 _explosions[i].Update(time);
         }
 

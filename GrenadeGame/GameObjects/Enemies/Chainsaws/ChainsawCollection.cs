@@ -115,6 +115,7 @@ namespace GrenadeGame.GameObjects.Enemies.Chainsaws
                 if (_explosions[i].CurrentFrameNumber == 4)
                 {
                     _explosions.RemoveAt(i);
+                    i--;
                 }
             }
         }

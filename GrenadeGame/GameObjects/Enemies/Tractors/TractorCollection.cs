@@ -139,6 +139,7 @@ namespace GrenadeGame.GameObjects.Enemies.Tractors
                 if (_explosions[i].CurrentFrameNumber == 4)
                 {
                     _explosions.RemoveAt(i);
+                    i--;
                 }
             }
         }
