@@ -175,6 +175,13 @@ namespace GrenadeGame.Tests
                 Assert.True(customer.getHP() < 100);
                 Assert.True(customer.getBody().LinearVelocity.X < 0);
                 Assert.True((int)Play.Get(camera, "_shakeTimer") > 0);
+
+                play.Load("150:510:100:5", tnt: "500:476,568:476");
+                play.Seconds(1);
+                First(play, "_tntCollection.tnts").getBody().LinearVelocity = new Vector2(200, 0);
+                ((GameObject)((IList)Play.Get(play.Level, "_tntCollection.tnts"))[1]).getBody().LinearVelocity = new Vector2(-200, 0);
+                play.Seconds(0.5);
+                Assert.Equal(0, Count(play, "_tntCollection.tnts"));
             });
         }
 

@@ -56,7 +56,7 @@ namespace GrenadeGame.GameObjects.Hazzards
         private bool OnCollision(Geom geom1, Geom geom2, ContactList contactList)
         {
             Body colBody = geom2.Body;
-            if(Math.Abs(Math.Sqrt(Math.Pow(colBody.LinearVelocity.X, 2) + Math.Pow(colBody.LinearVelocity.Y, 2))-Math.Sqrt(Math.Pow(_body.LinearVelocity.X, 2) + Math.Pow(_body.LinearVelocity.Y, 2))) > explosionVelocity)
+            if(Math.Sqrt(Math.Pow(colBody.LinearVelocity.X - _body.LinearVelocity.X, 2) + Math.Pow(colBody.LinearVelocity.Y - _body.LinearVelocity.Y, 2)) > explosionVelocity)
             {
                 Explode();
             }
