@@ -99,6 +99,10 @@ namespace GrenadeGame.Tests
                 Vector2 grenade = First(play, "_grenadeCollection._grenades").getBoundingBox().Center.ToVector2();
                 Vector2 screenCentre = play.Get<Vector2>("screenSize") / 2;
                 Assert.Equal(camera.Position + (cursor - screenCentre) / camera.Zoom, grenade);
+
+                play.Load("300:300:100:5", tiles: "-10:-10:40:40:0");
+                int cell = play.Get<Microsoft.Xna.Framework.Graphics.Texture2D[]>("GOCollection._tileSprites")[0].Width;
+                Assert.Equal(new Point(-cell, -cell), ((List<Rectangle>)Play.Get(play.Level, "_tileCollection.recs"))[0].Location);
             });
         }
     

@@ -38,8 +38,8 @@ namespace GrenadeGame.GameObjects.Walls
                 _rec.Width + _sprite.Width - _rec.Width % _sprite.Width,
                 _rec.Height + _sprite.Height - _rec.Height % _sprite.Height);
 
-            if (newRect.X < 0 && _rec.X % _sprite.Width != 0) newRect.X = newRect.X - _sprite.Width;
-            if (newRect.Y < 0 && _rec.Y % _sprite.Height != 0) newRect.Y = newRect.Y - _sprite.Height;
+            if (_rec.X < 0 && _rec.X % _sprite.Width != 0) newRect.X = newRect.X - _sprite.Width;
+            if (_rec.Y < 0 && _rec.Y % _sprite.Height != 0) newRect.Y = newRect.Y - _sprite.Height;
 
             if (newRect.Width <= 0) newRect.Width = _sprite.Width;
             if (newRect.Height <= 0) newRect.Height = _sprite.Height;
