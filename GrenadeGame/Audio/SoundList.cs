@@ -118,14 +118,17 @@ namespace GrenadeGame.Audio
             if (_sounds.Count == 0) return;
             foreach (Sound cue in _sounds)
             {
-                _sounds[_curCue].Pause();
+                cue.Pause();
             }
         }
 
         public void Resume()
         {
             if (_sounds.Count == 0) return;
-            _sounds[_curCue].Resume();
+            foreach (Sound cue in _sounds)
+            {
+                cue.Resume();
+            }
         }
 
         public void Update(GameTime time)

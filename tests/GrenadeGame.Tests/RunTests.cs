@@ -73,7 +73,12 @@ namespace GrenadeGame.Tests
             Play.Run(play =>
             {
                 play.StartPlaying();
+                Audio.SoundList ambient = play.Get<Audio.SoundList>("_ambient");
+                Audio.Sound[] sounds = { play.Get<System.Collections.Generic.List<Audio.Sound>>("_ambient._sounds")[0], play.Get<System.Collections.Generic.List<Audio.Sound>>("_ambient._sounds")[1] };
+                ambient.Play(0);
+                ambient.Play(1);
                 play.Press(Buttons.Start);
+                Assert.All(sounds, sound => Assert.True(sound.IsPaused()));
                 Assert.Equal(GameStates.Pause, play.Get<GameStates>("_gameState"));
                 Assert.Equal(MenuStates.Pause, play.Menu);
                 float timer = play.Get<PlayerSettings>("playerSettings").timer;
@@ -91,6 +96,7 @@ namespace GrenadeGame.Tests
                 play.Press(Buttons.DPadUp);
                 play.Press(Buttons.A);
                 Assert.Equal(GameStates.InGame, play.Get<GameStates>("_gameState"));
+                Assert.All(sounds, sound => Assert.False(sound.IsPaused()));
 
                 play.Seconds(2);
                 play.Press(Buttons.Start);
