@@ -234,7 +234,7 @@ namespace GrenadeGame.Levels
 
                 if (Next)
                 {
-                    int r = rand.Next(0, _shuffleList.Count - 1);
+                    int r = rand.Next(0, _shuffleList.Count);
                     _curLevelID = _shuffleList[r];
                     _shuffleList.RemoveAt(r);
                 }

@@ -41,6 +41,17 @@ namespace GrenadeGame.Tests
                 play.Yes();
                 play.Seconds(1.2);
                 Assert.Equal(MenuStates.MainMenu, play.Menu);
+
+                Levels.LevelCollection levels = play.Get<Levels.LevelCollection>("LCollection");
+                System.Collections.Generic.List<int> lastLevels = new System.Collections.Generic.List<int>();
+                for (int run = 0; run < 4; run++)
+                {
+                    levels.IsTutorial = false;
+                    levels.LoadLevel(false);
+                    while (!levels.IsComplete) levels.LoadLevel(true);
+                    lastLevels.Add(play.Get<int>("LCollection._curLevelID"));
+                }
+                Assert.NotEqual(new[] { 19, 19, 19, 19 }, lastLevels);
             });
         }
 
