@@ -72,7 +72,9 @@ namespace GrenadeGame.Tests
                 play.Choose(0);
                 play.Seconds(1.2);
                 Assert.Equal(MenuStates.Tutorial, play.Menu);
-                for (int i = 0; i < 6; i++) play.Press(Buttons.A);
+                for (int i = 0; i < 5; i++) play.Press(Buttons.A);
+                while (play.Get<double>("_menuCollection._tutMenu._timeout") > play.Game.TargetElapsedTime.TotalMilliseconds) play.Frames(1);
+                play.Press(Buttons.A);
                 Assert.Equal(6, play.Get<int>("_menuCollection._tutMenu.currentFrame"));
                 play.Seconds(10);
                 Assert.Equal(6, play.Get<int>("_menuCollection._tutMenu.currentFrame"));

@@ -137,8 +137,7 @@ namespace GrenadeGame.MENU.Child
                         Play( 0 );
                     }
                 }
-
-                if ( _input.IsNewPress( Buttons.A ) )
+                else if ( _input.IsNewPress( Buttons.A ) )
                 {
                     currentFrame++;
                     if ( currentFrame == 6 )
