@@ -376,6 +376,7 @@ namespace GrenadeGame.MENU
                             {
                                 LogicalGamer.SetPlayerIndex(LogicalGamerIndex.One, (PlayerIndex)i);
                                 _state = MenuStates.MainMenu;
+                                _stateToSet = MenuStates.MainMenu;
                                 _input.Index = LogicalGamer.GetPlayerIndex(LogicalGamerIndex.One);
                                 break;
                             }

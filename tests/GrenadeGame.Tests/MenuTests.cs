@@ -23,6 +23,14 @@ namespace GrenadeGame.Tests
                 play.Press(Buttons.Start);
                 Assert.Equal(MenuStates.MainMenu, play.Menu);
             });
+
+            Play.Run(play =>
+            {
+                play.Seconds(3.5);
+                play.Press(Buttons.Start);
+                play.Seconds(1);
+                Assert.Equal(MenuStates.MainMenu, play.Menu);
+            });
         }
 
         [Fact]
