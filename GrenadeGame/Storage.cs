@@ -75,6 +75,7 @@ namespace GrenadeGame
                 catch (GuideAlreadyVisibleException e)
                 {
                     NewDeviceRequested = false;
+                    RetryDeviceSelection = true;
                 }
             }
         }
@@ -136,11 +137,19 @@ namespace GrenadeGame
                     NewDeviceRequested = false;
                 }
 
-                if (device != null && device.IsConnected)
+                if (RetryDeviceSelection)
                 {
-                    DoSaveGame(device);
+                    RetryDeviceSelection = false;
+                    Save();
                 }
-                GameSaveRequested = false;
+                else
+                {
+                    if (device != null && device.IsConnected)
+                    {
+                        DoSaveGame(device);
+                    }
+                    GameSaveRequested = false;
+                }
             }
 
             // Check for any pending load game operation
@@ -365,6 +374,7 @@ namespace GrenadeGame
             catch (InvalidOperationException e)
             {
                 success = false;
+                NewScores();
             }
             catch (IOException e)
             {

@@ -33,6 +33,14 @@ namespace GrenadeGame.Tests
                 }
                 Assert.Equal(new[] { 500, 400, 300, 200, 100 }, RunTests.Rows(folder).Select(row => (int)row.Element("score")));
                 Assert.All(RunTests.Rows(folder), row => Assert.Equal("SidMart Employee", (string)row.Element("name")));
+
+                File.WriteAllText(Directory.GetFiles(folder, "GoonyScores.xml", SearchOption.AllDirectories)[0], "<ArrayOfPlayerData>");
+                storage = new Storage(new InputHelper());
+                storage.OnLoad += scores => shown = scores;
+                storage.AddScore(600);
+                storage.Update();
+                storage.Update();
+                Assert.Equal(new[] { 600, 0, 0, 0, 0 }, RunTests.Rows(folder).Select(row => (int)row.Element("score")));
             }
             finally
             {
