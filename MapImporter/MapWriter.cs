@@ -16,7 +16,7 @@ namespace MapImporter
 
         public override String GetRuntimeType(TargetPlatform targetPlatform)
         {
-            return typeof(GrenadeGame.MapReader).AssemblyQualifiedName;
+            return typeof(mapStruct).AssemblyQualifiedName;
         }
 
         protected override void Write(ContentWriter output, mapStruct ms)
