@@ -22,7 +22,7 @@ namespace MapImporter
             string line = "";
             string[] data;
 
-            StreamReader reader = new StreamReader(filename);
+            using StreamReader reader = new StreamReader(filename);
 
             //rozmiar mapy
             line = reader.ReadLine();

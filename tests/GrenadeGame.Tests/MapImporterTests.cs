@@ -31,7 +31,10 @@ namespace GrenadeGame.Tests
         [Fact]
         public void AMalformedNumberFailsTheImport()
         {
-            Assert.Throws<FormatException>(() => Play.Import("800,600\n\n300:5x0:100:8\n\n\n\n\n\n\n\n\n\n\n\n\n60\n"));
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "800,600\n\n300:5x0:100:8\n\n\n\n\n\n\n\n\n\n\n\n\n60\n");
+            Assert.Throws<FormatException>(() => new MapImporter.MapImporter().Import(file, null));
+            File.Open(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
         }
 
         [Fact]
